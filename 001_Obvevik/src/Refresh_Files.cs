@@ -1,0 +1,10 @@
+namespace Obvevik
+{
+   public class Refresh_Files
+    {
+        public Refresh_Files()
+        {
+
+        }
+    }
+}
