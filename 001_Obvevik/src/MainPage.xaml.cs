@@ -236,10 +236,9 @@ namespace Obvevik
         {
             try
             {
-                // Despite its name, this hides the indicator, the same as HideLoader, so the page
-                // starts with no spinner until the first navigation.
-                progress.IsVisible = false;
-                progress.IsRunning = false;
+                // Shows the indicator without ShowLoader's timer.
+                progress.IsVisible = true;
+                progress.IsRunning = true;
             }
             catch (Exception ex)
             {

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Gms.Ads;
 
+[assembly: ExportRenderer(typeof(AdControlView), typeof(AdViewRenderer))]
 namespace Obvevik.Droid.PlatformSpecific
 {
     [Obsolete]
