@@ -85,8 +85,10 @@ namespace Xamarin.Forms.Platform.Android
             EventHandler<ElementEventArgs> added = (sender, e) => Attach(e.Element);
             page.DescendantAdded += added;
             detach.Add(() => page.DescendantAdded -= added);
-            foreach (var element in Descendants(page))
+            foreach (var element in Descendants(page).ToList())
                 Attach(element);
+            // The web views load once the whole page is laid out.
+            webViews.ToList().ForEach(webView => webView.LoadSource());
         }
 
         static IEnumerable<Element> Descendants(Element element) => ((IElementController)element).Descendants();

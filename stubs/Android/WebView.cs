@@ -28,7 +28,6 @@ namespace Xamarin.Forms.Platform.Android
             webView.PropertyChanged += OnPropertyChanged;
             controller.ReloadRequested += OnReloadRequested;
             controller.GoBackRequested += OnGoBackRequested;
-            LoadSource();
         }
 
         public void Dispose()
@@ -44,7 +43,7 @@ namespace Xamarin.Forms.Platform.Android
                 LoadSource();
         }
 
-        void LoadSource()
+        public void LoadSource()
         {
             if (webView.Source is UrlWebViewSource source)
                 Open(source.Url);
