@@ -127,6 +127,7 @@ namespace Obvevik
                         if (!StaticData.App_Property.Url_To_Save_To_Local.Contains("www.pridevia.com"))
                         {
                             Current.Properties["prideVia_last_domain"] = StaticData.App_Property.Url_To_Save_To_Local;
+                            Current.SavePropertiesAsync();
                             try {
                                 async_FirebaseEvent Event = new async_FirebaseEvent();
                                 Event.SendEvent("App_OnSleep", "URL", StaticData.App_Property.Url_To_Save_To_Local, "Is_W3_Contains", "false");

@@ -216,7 +216,7 @@ namespace Obvevik
                 {
                     try
                     {
-                        var response = wb.DownloadString("http://apis.sample-host.example/json/urls.json");
+                        var response = wb.DownloadString("https://apis.sample-host.example/json/urls.json");
 
                         if (response != null && response != "")
                         {

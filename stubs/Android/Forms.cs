@@ -144,8 +144,6 @@ namespace Xamarin.Forms.Platform.Android
 
         internal override void PerformStop() => application.SendSleep();
 
-        internal override void PerformDestroy() => application.SavePropertiesAsync().Wait();
-
         public override void OnBackPressed() => application.MainPage.SendBackButtonPressed();
     }
 

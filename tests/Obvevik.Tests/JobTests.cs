@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xunit;
@@ -17,6 +20,39 @@ namespace Obvevik.Tests
             Shows("Toast: " + Served("AdUnits_online.json"));
             Shows("Firebase: App_OnStart App_URL=http://" + served + ", Full_URL=http://" + served + ", App_Contains=" + served);
             Assert.Contains(Lines(), line => line.StartsWith("Firebase: App_OnStart") && line.Contains("Width=1080"));
+        }
+
+        [Fact]
+        public void Start_fetches_the_site_address_list_over_https()
+        {
+            var proxy = new RecordingProxy(WebRequest.DefaultWebProxy);
+            WebRequest.DefaultWebProxy = proxy;
+            try
+            {
+                Start();
+                Shows("WebView: ");
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy.Proxy;
+            }
+            Assert.Contains(new Uri("https://apis.sample-host.example/json/urls.json"), proxy.Asked);
+        }
+
+        // Passes each request to the proxy in use and keeps the addresses asked for.
+        class RecordingProxy : IWebProxy
+        {
+            public RecordingProxy(IWebProxy proxy) => Proxy = proxy;
+            public IWebProxy Proxy { get; }
+            public ConcurrentQueue<Uri> Asked { get; } = new ConcurrentQueue<Uri>();
+            public ICredentials Credentials { get; set; }
+            public bool IsBypassed(Uri host) => Proxy.IsBypassed(host);
+
+            public Uri GetProxy(Uri destination)
+            {
+                Asked.Enqueue(destination);
+                return Proxy.GetProxy(destination);
+            }
         }
 
         [Fact]

@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -48,15 +52,21 @@ namespace Obvevik.Tests
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            // Answers every request with an empty body.
+            // Opens every https tunnel with the server stand-in's certificate and answers its request
+            // with an empty body.
+            var trusted = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+            var certificate = X509Certificate2.CreateFromPemFile(trusted, Path.Combine(Path.GetDirectoryName(trusted), "key.pem"));
             Task.Run(async () =>
             {
                 while (true)
                     using (var client = await listener.AcceptTcpClientAsync())
+                    using (var tls = new SslStream(client.GetStream()))
                     {
-                        var stream = client.GetStream();
-                        await stream.ReadAsync(new byte[4096]);
-                        await stream.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+                        await client.GetStream().ReadAsync(new byte[4096]);
+                        await client.GetStream().WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\n\r\n"));
+                        await tls.AuthenticateAsServerAsync(certificate);
+                        await tls.ReadAsync(new byte[4096]);
+                        await tls.WriteAsync(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
                     }
             });
             try
