@@ -51,7 +51,6 @@ namespace Stubs
                 case "online": NetworkSwitch.Online = true; break;
                 case "quit":
                     Sleep();
-                    Run(activity.PerformDestroy);
                     activity = null;
                     break;
                 case "": break;
