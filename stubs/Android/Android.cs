@@ -37,6 +37,7 @@ namespace Android.App
         internal void PerformCreate() => OnCreate(null);
         internal virtual void PerformStart() { }
         internal virtual void PerformStop() { }
+        internal virtual void PerformDestroy() { }
     }
 
     public static class Application

@@ -144,6 +144,10 @@ namespace Xamarin.Forms.Platform.Android
 
         internal override void PerformStop() => application.SendSleep();
 
+        // The stand-in's process ends right after destroy, so the properties are saved once more
+        // here, after any save still waiting on the thread pool.
+        internal override void PerformDestroy() => application.SavePropertiesAsync().Wait();
+
         public override void OnBackPressed() => application.MainPage.SendBackButtonPressed();
     }
 

@@ -51,6 +51,7 @@ namespace Stubs
                 case "online": NetworkSwitch.Online = true; break;
                 case "quit":
                     Sleep();
+                    Run(activity.PerformDestroy);
                     activity = null;
                     break;
                 case "": break;
@@ -81,12 +82,28 @@ namespace Stubs
             }
         }
 
-        // Runs posted work inline and counts the async void methods started on the main thread.
+        // Runs posted work later on the thread pool, as a looper would, and counts it with the
+        // async void methods started on the main thread.
         sealed class MainThread : SynchronizationContext
         {
             int running;
 
-            public override void Post(SendOrPostCallback d, object state) => d(state);
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                OperationStarted();
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        d(state);
+                    }
+                    finally
+                    {
+                        OperationCompleted();
+                    }
+                });
+            }
+
             public override void OperationStarted() => Interlocked.Increment(ref running);
             public override void OperationCompleted() => Interlocked.Decrement(ref running);
 
