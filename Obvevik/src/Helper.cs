@@ -63,22 +63,22 @@ namespace Obvevik
                 return command;
                 }
         }
-        public string find_base_URL(String full_ull) {
+        public string find_base_URL(String full_url) {
             try {
-                return new Uri(full_ull).GetLeftPart(System.UriPartial.Authority);  
+                return new Uri(full_url).GetLeftPart(System.UriPartial.Authority);  
             } catch (System.Exception E) {
                 try {
                     async_FirebaseEvent Event = new async_FirebaseEvent();
                     Event.SendEvent("Exception", "Class", "Helper", "Method", "find_base_URL", "Message", E.Message);
                 } catch { }
-                return full_ull;
+                return full_url;
             }
         }
-        public string Remove_Base_url(String full_ull)
+        public string Remove_Base_url(String full_url)
         {
             try
             {
-                return full_ull.Replace(new Uri(full_ull).GetLeftPart(System.UriPartial.Authority), "");
+                return full_url.Replace(new Uri(full_url).GetLeftPart(System.UriPartial.Authority), "");
             }
             catch (System.Exception E)
             {
@@ -88,7 +88,7 @@ namespace Obvevik
                     Event.SendEvent("Exception", "Class", "Helper", "Method", "Remove_Base_url", "Message", E.Message);
                 }
                 catch { }
-                return full_ull;
+                return full_url;
             }
         }
 

@@ -177,7 +177,7 @@ namespace Obvevik
                 }
             }
         }
-        public static async void Async_URl_LIst()
+        public static async void Async_Url_List()
         {
             try
             {
@@ -199,7 +199,7 @@ namespace Obvevik
                 try
                 {
                     async_FirebaseEvent _async_FirebaseEvent = new async_FirebaseEvent();
-                    _async_FirebaseEvent.SendEvent("Exception", "Class", "StaticData", "Method", "Async_URl_LIst", "Message", ex.Message);
+                    _async_FirebaseEvent.SendEvent("Exception", "Class", "StaticData", "Method", "Async_Url_List", "Message", ex.Message);
                 }
                 catch
                 {
