@@ -111,8 +111,7 @@ namespace Obvevik
 
                             if (response != null && response != "")
                             {
-                                Helper _Helper = new Helper();
-                                _Helper.ShowMessage(response);
+                                new Helper().ShowMessage(response);
                                 Ads_Units_Responce _Ads_Units_Responce = Newtonsoft.Json.JsonConvert.DeserializeObject<Ads_Units_Responce>(response);
                                 AdUnits_List = _Ads_Units_Responce.AdUnits_List;
                                 Show_ads_in_navigation_start = _Ads_Units_Responce.Show_ads_in_navigation_start;

@@ -55,36 +55,31 @@ namespace Obvevik.Droid.PlatformSpecific
             {
             }
 
-          
+            try
             {
-                try
+                adView = new AdView(Forms.Context)
                 {
-                    adView = new AdView(Forms.Context)
-                    {
-                        AdSize = this.adSize,
-                        AdUnitId = this.adUnitId,
+                    AdSize = this.adSize,
+                    AdUnitId = this.adUnitId,
                                              
-                    };
+                };
 
-                    var adParams = new Android.Widget.LinearLayout.LayoutParams(
-                      Android.Widget.LinearLayout.LayoutParams.WrapContent,
-                      Android.Widget.LinearLayout.LayoutParams.WrapContent
-                  );
-                    adView.LayoutParameters = adParams;
+                adView.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(
+                    Android.Widget.LinearLayout.LayoutParams.WrapContent,
+                    Android.Widget.LinearLayout.LayoutParams.WrapContent
+                );
 
-                    var requestbuilder = new AdRequest.Builder();
-                    adView.LoadAd(requestbuilder.Build());
+                adView.LoadAd(new AdRequest.Builder().Build());
 
-                    return adView;
+                return adView;
 
-                }
-                catch (Exception)
-                {
+            }
+            catch (Exception)
+            {
                    
-                    // adView may still be null here if construction failed, and SetNativeControl
-                    // then receives null.
-                    return adView;
-                }
+                // adView may still be null here if construction failed, and SetNativeControl
+                // then receives null.
+                return adView;
             }
         }
 
